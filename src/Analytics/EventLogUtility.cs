@@ -1,0 +1,12 @@
+namespace Analytics {
+
+public enum EventRecordStatus {
+	Failed,
+	Recorded,
+	UniqueCountExceeded,
+	ParamsCountExceeded,
+	LogCountExceeded,
+	LoggingDelayed
+}
+
+}

@@ -1,0 +1,10 @@
+namespace Analytics {
+
+public enum LogLevel {
+	None,
+	CriticalOnly,
+	Debug,
+	All
+}
+
+}

@@ -1,0 +1,9 @@
+namespace Analytics {
+
+public enum UserGender {
+	None,
+	Male,
+	Female
+}
+
+}
