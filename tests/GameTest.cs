@@ -1,0 +1,29 @@
+using System.IO;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+// Every test starts the game for the first time, in the example's scene, and drives it with the example's commands.
+public abstract class GameTest {
+  protected readonly GameController gc;
+  readonly Commands commands;
+
+  protected GameTest() {
+    PlayerPrefs.DeleteAll();
+    gc = Scene.Load();
+    commands = new Commands(gc);
+  }
+
+  // What the commands print: the screen, the ads and the analytics events.
+  protected string Do(params string[] lines) {
+    var output = new StringWriter();
+    var console = System.Console.Out;
+    System.Console.SetOut(output);
+    try {
+      foreach (var line in lines) commands.Run(line);
+    } finally {
+      System.Console.SetOut(console);
+    }
+    return output.ToString();
+  }
+}
