@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -13,6 +14,13 @@ public abstract class GameTest {
     gc = Scene.Load();
     commands = new Commands(gc);
   }
+
+  // From the start menu through the market into a run, past the tutorial.
+  protected string StartRun(params string[] then) {
+    return Do(new[] { "click GameController OpenMarketMenu", "click GameController StartGame", "click Tutorial Close" }.Concat(then).ToArray());
+  }
+
+  protected string Menus() => string.Join(" ", Do("screen").Split('\n').Where(line => line.StartsWith("[")));
 
   // What the commands print: the screen, the ads and the analytics events.
   protected string Do(params string[] lines) {
