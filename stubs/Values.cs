@@ -51,6 +51,7 @@ namespace UnityEngine {
 
   public static class Random {
     static System.Random random = new System.Random();
+    public static void InitState(int seed) => random = new System.Random(seed);
     // Floats: both ends can come; ints: the top is left out.
     public static float Range(float min, float max) => min + (float)(random.Next(0, int.MaxValue) / (double)(int.MaxValue - 1)) * (max - min);
     public static int Range(int min, int max) => max <= min ? min : random.Next(min, max);

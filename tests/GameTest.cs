@@ -4,13 +4,14 @@ using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
-// Every test starts the game for the first time, in the example's scene, and drives it with the example's commands.
+// Every test starts the game for the first time, with the same random map, in the example's scene, and drives it with the example's commands.
 public abstract class GameTest {
   protected readonly GameController gc;
   readonly Commands commands;
 
   protected GameTest() {
     PlayerPrefs.DeleteAll();
+    Random.InitState(1);
     gc = Scene.Load();
     commands = new Commands(gc);
   }

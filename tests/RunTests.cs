@@ -82,10 +82,15 @@ public class RunTests : GameTest {
 
   [Fact]
   public void TwoWallsAreNeverNearerThanCheckNearWallsAllows() {
-    StartRun("wait 30");
-    var walls = gc.mc.leftItems.Concat(gc.mc.middleItems).Concat(gc.mc.rightItems).Where(item => item.name == "Wall");
-    var z = walls.Select(wall => wall.transform.localPosition.z).OrderBy(position => position).ToList();
-    Assert.True(z.Count > 2);
-    Assert.All(z.Skip(1).Zip(z, (next, previous) => next - previous), gap => Assert.True(gap >= 4.5f, "gap " + gap));
+    StartRun();
+    int seen = 0;
+    for (int second = 0; second < 30; second++) {
+      Do("wait 1");
+      var walls = gc.mc.leftItems.Concat(gc.mc.middleItems).Concat(gc.mc.rightItems).Where(item => item.name == "Wall");
+      var z = walls.Select(wall => wall.transform.localPosition.z).OrderBy(position => position).ToList();
+      seen += z.Count;
+      Assert.All(z.Skip(1).Zip(z, (next, previous) => next - previous), gap => Assert.True(gap >= 4.5f, "gap " + gap));
+    }
+    Assert.True(seen > 30);
   }
 }
