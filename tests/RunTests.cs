@@ -3,6 +3,8 @@ using UnityEngine;
 using Xunit;
 
 public class RunTests : GameTest {
+  System.Collections.Generic.List<GameObject> Items() => gc.mc.leftItems.Concat(gc.mc.middleItems).Concat(gc.mc.rightItems).ToList();
+
   [Fact]
   public void ARunShowsTheTutorialOnlyOnceAndDressesThePlayer() {
     Do("click GameController GimmeMahMoney 500", "click GameController OpenMarketMenu", "click ShopItem#2 Buy", "click ShopItem#2 SelectYourself");
@@ -22,7 +24,7 @@ public class RunTests : GameTest {
     Do("wait 15");
     var parts = Object.FindObjectsOfType(typeof(MapPart), false).Cast<MapPart>().OrderBy(part => part.transform.position.z);
     Assert.Matches("^(Forest )+ForestToCave (Cave )+$", string.Concat(parts.Select(part => part.type + " ")));
-    var items = gc.mc.leftItems.Concat(gc.mc.middleItems).Concat(gc.mc.rightItems).ToList();
+    var items = Items();
     Assert.Contains(items, item => item.name == "Wall");
     Assert.Contains(items, item => item.GetComponent<Coin>() != null);
     Assert.Equal(3, items.Select(item => item.transform.position.x).Distinct().Count());
@@ -60,7 +62,7 @@ public class RunTests : GameTest {
     Assert.Equal(distance + 72f, StatsCollector.Instance.GetStat("temp_getDistance"));
     Assert.Equal(difficulty + 0.05f, gc.mc.difficult);
     Assert.InRange(int.Parse(gc.gameDistanceText.text), int.Parse(shown), int.Parse(shown) + 1);
-    Assert.DoesNotContain(gc.mc.leftItems.Concat(gc.mc.middleItems).Concat(gc.mc.rightItems), item => item.transform.position.z < gc.playerContainer.transform.position.z - 4f);
+    Assert.DoesNotContain(Items(), item => item.transform.position.z < gc.playerContainer.transform.position.z - 4f);
   }
 
   [Fact]
@@ -77,7 +79,7 @@ public class RunTests : GameTest {
     Assert.Contains("gameMoneyText: 1\n", Do("touch Coin", "wait 0.03", "screen"));
     Assert.True(gc.coinSound.isPlaying);
     Assert.False(coin.activeSelf);
-    Assert.DoesNotContain(coin, gc.mc.leftItems.Concat(gc.mc.middleItems).Concat(gc.mc.rightItems));
+    Assert.DoesNotContain(coin, Items());
   }
 
   [Fact]
@@ -86,7 +88,7 @@ public class RunTests : GameTest {
     int seen = 0;
     for (int second = 0; second < 30; second++) {
       Do("wait 1");
-      var walls = gc.mc.leftItems.Concat(gc.mc.middleItems).Concat(gc.mc.rightItems).Where(item => item.name == "Wall");
+      var walls = Items().Where(item => item.name == "Wall");
       var z = walls.Select(wall => wall.transform.localPosition.z).OrderBy(position => position).ToList();
       seen += z.Count;
       Assert.All(z.Skip(1).Zip(z, (next, previous) => next - previous), gap => Assert.True(gap >= 4.5f, "gap " + gap));
