@@ -121,7 +121,7 @@ namespace UnityEngine {
       var c = (Component)System.Activator.CreateInstance(type);
       c.gameObject = this;
       components.Add(c);
-      Change(this, () => { });
+      if (!UnityHost.loading) Sync();
       return c;
     }
 
