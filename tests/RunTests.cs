@@ -21,6 +21,7 @@ public class RunTests : GameTest {
   public void TheMapRunsFromForestThroughItsTransitionIntoCaveWithCoinsAndWallsInThreeLanes() {
     StartRun();
     Assert.DoesNotContain(gc.mc.middleItems, item => item.transform.position.z < 15f);
+    Assert.InRange(Items().Count, 0, 5);
     Do("wait 15");
     var parts = Object.FindObjectsOfType(typeof(MapPart), false).Cast<MapPart>().OrderBy(part => part.transform.position.z);
     Assert.Matches("^(Forest )+ForestToCave (Cave )+$", string.Concat(parts.Select(part => part.type + " ")));

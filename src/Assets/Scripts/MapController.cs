@@ -248,7 +248,7 @@ public class MapController : MonoBehaviour {
           break;
         }
 
-        if (Random.Range(0f, 1f) < lastItemChance[i] && Random.Range(0f, 0f) < Mathf.Lerp((float)ITEM_MIN_CHANCE, (float)ITEM_MAX_CHANCE, difficult)) {
+        if (Random.Range(0f, 1f) < lastItemChance[i] && Random.Range(0f, 1f) < Mathf.Lerp((float)ITEM_MIN_CHANCE, (float)ITEM_MAX_CHANCE, difficult)) {
           float num = Mathf.Lerp((float)ITEM_MIN_WALLCHANCE, (float)ITEM_MAX_WALLCHANCE, difficult);
           GameObject objectFromPool;
 
