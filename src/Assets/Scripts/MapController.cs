@@ -199,7 +199,7 @@ public class MapController : MonoBehaviour {
   private void GenerateMap() {
     print("generate");
     int i = 0;
-    if (Mathf.FloorToInt(lastMapPosition / MAP_ROAD_LENGHT / (float)MAP_SPAWN_BY / 2f) != poolIterator) {
+    if (Mathf.FloorToInt(lastMapPosition / MAP_ROAD_LENGHT / MAP_SPAWN_BY / 2f) != poolIterator) {
       poolIterator++;
       GameObject gameObject;
       if (poolIterator % 2 == 1) {
@@ -212,7 +212,7 @@ public class MapController : MonoBehaviour {
         anotherPool = cavePool;
       }
 
-      gameObject.SetActive(value: true);
+      gameObject.SetActive(true);
       gameObject.transform.localPosition = new Vector3(0f, 0f, lastMapPosition);
       mapList.Add(gameObject);
       GenerateItems();
@@ -241,15 +241,15 @@ public class MapController : MonoBehaviour {
   private void GenerateItems() {
     for (int i = 0; i < 3; i++) {
       while (true) {
-        lastItemPositions[i] += Random.Range((float)ITEM_MIN_DISTANCE, (float)ITEM_MAX_DISTANCE);
-        lastItemChance[i] += Mathf.Lerp((float)ITEM_MIN_ADD_CHANCE, (float)ITEM_MAX_ADD_CHANCE, difficult);
+        lastItemPositions[i] += Random.Range(ITEM_MIN_DISTANCE, ITEM_MAX_DISTANCE);
+        lastItemChance[i] += Mathf.Lerp(ITEM_MIN_ADD_CHANCE, ITEM_MAX_ADD_CHANCE, difficult);
 
         if (lastItemPositions[i] >= MAP_ROAD_LENGHT) {
           break;
         }
 
-        if (Random.Range(0f, 1f) < lastItemChance[i] && Random.Range(0f, 1f) < Mathf.Lerp((float)ITEM_MIN_CHANCE, (float)ITEM_MAX_CHANCE, difficult)) {
-          float num = Mathf.Lerp((float)ITEM_MIN_WALLCHANCE, (float)ITEM_MAX_WALLCHANCE, difficult);
+        if (Random.Range(0f, 1f) < lastItemChance[i] && Random.Range(0f, 1f) < Mathf.Lerp(ITEM_MIN_CHANCE, ITEM_MAX_CHANCE, difficult)) {
+          float num = Mathf.Lerp(ITEM_MIN_WALLCHANCE, ITEM_MAX_WALLCHANCE, difficult);
           GameObject objectFromPool;
 
           if (Random.Range(0f, 1f) < num) {
@@ -290,21 +290,21 @@ public class MapController : MonoBehaviour {
 
   public bool CheckNearWalls(float position) {
     for (int i = 0; i < leftItems.Count; i++) {
-      if (leftItems[i].name == "Wall" && Mathf.Abs(leftItems[i].transform.localPosition.z - position) < (float)ITEM_MIN_DISTANCE * 1.5f) {
+      if (leftItems[i].name == "Wall" && Mathf.Abs(leftItems[i].transform.localPosition.z - position) < ITEM_MIN_DISTANCE * 1.5f) {
         print("warning " + position);
         return false;
       }
     }
 
     for (int j = 0; j < middleItems.Count; j++) {
-      if (middleItems[j].name == "Wall" && Mathf.Abs(middleItems[j].transform.localPosition.z - position) < (float)ITEM_MIN_DISTANCE * 1.5f) {
+      if (middleItems[j].name == "Wall" && Mathf.Abs(middleItems[j].transform.localPosition.z - position) < ITEM_MIN_DISTANCE * 1.5f) {
         print("warning " + position);
         return false;
       }
     }
 
     for (int k = 0; k < rightItems.Count; k++) {
-      if (rightItems[k].name == "Wall" && Mathf.Abs(rightItems[k].transform.localPosition.z - position) < (float)ITEM_MIN_DISTANCE * 1.5f) {
+      if (rightItems[k].name == "Wall" && Mathf.Abs(rightItems[k].transform.localPosition.z - position) < ITEM_MIN_DISTANCE * 1.5f) {
         print("warning " + position);
         return false;
       }
@@ -372,9 +372,9 @@ public class MapController : MonoBehaviour {
     } else if (mt.type == MapPart.MapType.Forest) {
       forestPool.AddObjectToPool(mt.gameObject);
     } else if (mt.type == MapPart.MapType.ForestToCave) {
-      ftoc.SetActive(value: false);
+      ftoc.SetActive(false);
     } else if (mt.type == MapPart.MapType.CaveToForest) {
-      ctof.SetActive(value: false);
+      ctof.SetActive(false);
     }
   }
 
@@ -396,7 +396,7 @@ public class MapController : MonoBehaviour {
     public void AddObjectToPool(GameObject obj) {
       if (obj != null) {
         PutItemToPool(obj);
-        obj.SetActive(value: false);
+        obj.SetActive(false);
         obj.transform.SetParent(parent.transform);
       }
     }
@@ -416,7 +416,7 @@ public class MapController : MonoBehaviour {
         gameObject = GetObjectFromPool();
       }
 
-      gameObject.SetActive(value: true);
+      gameObject.SetActive(true);
       return gameObject;
     }
 
@@ -427,7 +427,7 @@ public class MapController : MonoBehaviour {
     public GameObject NewTextBox() {
       GameObject gameObject = (GameObject)Instantiate(patterns[Random.Range(0, patterns.Length)], Vector3.zero, Quaternion.identity);
       gameObject.transform.SetParent(parent.transform);
-      gameObject.SetActive(value: false);
+      gameObject.SetActive(false);
       return gameObject;
     }
   }
