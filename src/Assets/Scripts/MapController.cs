@@ -173,18 +173,18 @@ public class MapController : MonoBehaviour {
       }
 
       mapList = new List<GameObject>();
-      int num = leftItems.Count;
-      for (int j = 0; j < num; j++) {
+      int count = leftItems.Count;
+      for (int j = 0; j < count; j++) {
         HideItem(leftItems[0]);
       }
 
-      num = middleItems.Count;
-      for (int j = 0; j < num; j++) {
+      count = middleItems.Count;
+      for (int j = 0; j < count; j++) {
         HideItem(middleItems[0]);
       }
 
-      num = rightItems.Count;
-      for (int j = 0; j < num; j++) {
+      count = rightItems.Count;
+      for (int j = 0; j < count; j++) {
         HideItem(rightItems[0]);
       }
 
@@ -201,20 +201,20 @@ public class MapController : MonoBehaviour {
     int i = 0;
     if (Mathf.FloorToInt(lastMapPosition / MAP_ROAD_LENGHT / MAP_SPAWN_BY / 2f) != poolIterator) {
       poolIterator++;
-      GameObject gameObject;
+      GameObject transition;
       if (poolIterator % 2 == 1) {
-        gameObject = ftoc;
+        transition = ftoc;
         currentPool = cavePool;
         anotherPool = forestPool;
       } else {
-        gameObject = ctof;
+        transition = ctof;
         currentPool = forestPool;
         anotherPool = cavePool;
       }
 
-      gameObject.SetActive(true);
-      gameObject.transform.localPosition = new Vector3(0f, 0f, lastMapPosition);
-      mapList.Add(gameObject);
+      transition.SetActive(true);
+      transition.transform.localPosition = new Vector3(0f, 0f, lastMapPosition);
+      mapList.Add(transition);
       GenerateItems();
       lastMapPosition += MAP_ROAD_LENGHT;
       i++;
@@ -227,7 +227,7 @@ public class MapController : MonoBehaviour {
       objectFromPool.transform.localScale = Vector3.one;
       mapList.Add(objectFromPool);
       if (mapList.Count >= 18) {
-        for (int j = 0; j < 6; j++) {
+        for (int j = 0; j < MAP_SPAWN_BY; j++) {
           HideMapPart(mapList[0].GetComponent<MapPart>());
           mapList.RemoveAt(0);
         }
@@ -249,10 +249,10 @@ public class MapController : MonoBehaviour {
         }
 
         if (Random.Range(0f, 1f) < lastItemChance[i] && Random.Range(0f, 1f) < Mathf.Lerp(ITEM_MIN_CHANCE, ITEM_MAX_CHANCE, difficult)) {
-          float num = Mathf.Lerp(ITEM_MIN_WALLCHANCE, ITEM_MAX_WALLCHANCE, difficult);
+          float wallChance = Mathf.Lerp(ITEM_MIN_WALLCHANCE, ITEM_MAX_WALLCHANCE, difficult);
           GameObject objectFromPool;
 
-          if (Random.Range(0f, 1f) < num) {
+          if (Random.Range(0f, 1f) < wallChance) {
             if (CheckNearWalls(lastItemPositions[i] + lastMapPosition)) {
               objectFromPool = wallPool.GetObjectFromPool();
               objectFromPool.transform.SetParent(objectFromPool.transform);
@@ -337,9 +337,8 @@ public class MapController : MonoBehaviour {
       return;
     }
 
-    GameObject gameObject = from[0];
     if (player.transform.position.z - 3f > from[0].transform.position.z)  {
-      HideItem(gameObject);
+      HideItem(from[0]);
     }
   }
 
@@ -402,33 +401,32 @@ public class MapController : MonoBehaviour {
     }
 
     public GameObject GetObjectFromPool() {
-      GameObject gameObject = null;
+      GameObject obj = null;
       if (pool.Count > 0) {
-        gameObject = pool[pool.Count - 1];
+        obj = pool[pool.Count - 1];
         pool.RemoveAt(pool.Count - 1);
       } else {
-        int num = 10;
-        for (int i = 0; i < num; i++) {
-          gameObject = NewTextBox();
-          PutItemToPool(gameObject);
+        for (int i = 0; i < 10; i++) {
+          obj = NewObject();
+          PutItemToPool(obj);
         }
 
-        gameObject = GetObjectFromPool();
+        obj = GetObjectFromPool();
       }
 
-      gameObject.SetActive(true);
-      return gameObject;
+      obj.SetActive(true);
+      return obj;
     }
 
     private void PutItemToPool(GameObject obj) {
       pool.Add(obj);
     }
 
-    public GameObject NewTextBox() {
-      GameObject gameObject = (GameObject)Instantiate(patterns[Random.Range(0, patterns.Length)], Vector3.zero, Quaternion.identity);
-      gameObject.transform.SetParent(parent.transform);
-      gameObject.SetActive(false);
-      return gameObject;
+    public GameObject NewObject() {
+      GameObject obj = (GameObject)Instantiate(patterns[Random.Range(0, patterns.Length)], Vector3.zero, Quaternion.identity);
+      obj.transform.SetParent(parent.transform);
+      obj.SetActive(false);
+      return obj;
     }
   }
 }
