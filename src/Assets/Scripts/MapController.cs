@@ -315,9 +315,9 @@ public class MapController : MonoBehaviour {
 
   public void SetFog(bool active) {
     if (active) {
-      StartCoroutine(SetupFog(ITEM_MIN_ADD_CHANCE, 0.05f));
+      StartCoroutine(SetupFog(0.02f, 0.05f));
     } else {
-      StartCoroutine(SetupFog(0.05f, ITEM_MIN_ADD_CHANCE));
+      StartCoroutine(SetupFog(0.05f, 0.02f));
     }
   }
 

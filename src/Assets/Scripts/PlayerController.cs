@@ -79,7 +79,7 @@ public class PlayerController : MonoBehaviour
 
   private IEnumerator LateLandingSound()
   {
-    yield return new WaitForSeconds(PLAYER_XSPEED);
+    yield return new WaitForSeconds(0.8f);
     GameController.Instance.landingSound.Play();
   }
 
