@@ -296,12 +296,8 @@ public class GameController : MonoBehaviour
 		int gained = Mathf.FloorToInt(StatsCollector.Instance.GetStat("temp_getMoney"));
 		int gainedPercent = Mathf.FloorToInt(gained * percentMoney);
 		
-		int lastMoney = PlayerPrefs.GetInt("money", 0);
-		
 		PlayerPrefs.SetInt("money", PlayerPrefs.GetInt("money", 0) + gained + gainedPercent);
 
-		lastMoney = PlayerPrefs.GetInt("money", 0);
-		
 		StatsCollector.Instance.PushStat("total_tries", 0);
 
 		mkc.UpdateItems ();
