@@ -126,7 +126,7 @@ public class MarketController : MonoBehaviour
 
   public void UpdateItems()
   {
-    jumpCooldownBar.fillAmount = 0.02f + (float)PlayerPrefs.GetInt("currentJump", 1) / (float)PlayerPrefs.GetInt("numberOfJump", 100) * 0.98f;
+    jumpCooldownBar.fillAmount = 0.02f + (float)PlayerPrefs.GetInt("currentJump", 1) / PlayerPrefs.GetInt("numberOfJump", 100) * 0.98f;
     jumpCooldownValue.text = PlayerPrefs.GetInt("value_jump_" + PlayerPrefs.GetInt("currentJump", 1), 50).ToString();
 
     if (PlayerPrefs.GetInt("currentJump", -1) == PlayerPrefs.GetInt("numberOfJump", 0))
@@ -193,17 +193,17 @@ public class MarketController : MonoBehaviour
 
     for (int i = 0; i < numberOfItems; i++)
     {
-      var kk = Instantiate(shopItem, Vector3.zero, Quaternion.Euler(0f, 0f, 0f)) as GameObject;
-      kk.transform.SetParent(content.transform);
+      var item = Instantiate(shopItem, Vector3.zero, Quaternion.Euler(0f, 0f, 0f)) as GameObject;
+      item.transform.SetParent(content.transform);
       if (i < sprites.Length)
       {
-        kk.GetComponent<ShopItem>().image.sprite = sprites[i];
+        item.GetComponent<ShopItem>().image.sprite = sprites[i];
       }
-      kk.transform.localScale = new Vector2(1f, 1f);
-      itemWidth = kk.GetComponent<RectTransform>().sizeDelta.x;
-      kk.transform.localPosition = new Vector2(itemWidth * (i), 0);
-      kk.GetComponent<ShopItem>().Init(currentPage, i);
-      shopItems.Add(kk.GetComponent<ShopItem>());
+      item.transform.localScale = new Vector2(1f, 1f);
+      itemWidth = item.GetComponent<RectTransform>().sizeDelta.x;
+      item.transform.localPosition = new Vector2(itemWidth * (i), 0);
+      item.GetComponent<ShopItem>().Init(currentPage, i);
+      shopItems.Add(item.GetComponent<ShopItem>());
     }
     currentSelection = currentItem;
     shopItems[currentItem].Select(true);
